@@ -1,0 +1,10 @@
+namespace XamDataTreeEx
+{
+    /// <summary>
+    /// Interaction logic for App.xaml
+    /// </summary>
+
+    public partial class App
+    {
+    }
+}

@@ -1,0 +1,30 @@
+using System.Windows;
+using Infragistics.Controls.Menus;
+using Infragistics.Controls.Menus.Primitives;
+//Extend the XamDataTreeNodesPanel to support larger objects and ensures horizontal scrolling
+namespace XamDataTreeEx
+{
+    
+    public class CustomNodesPanel : NodesPanel
+    {
+        /// <summary>
+        /// Fixes each node's width to the available width when that width is finite. It then
+        /// measures with unbounded height, so the node's height comes from its content at that
+        /// width.
+        /// </summary>
+        protected override System.Windows.Size RenderNode(XamDataTreeNode node, double availableWidth)
+        {
+            base.RenderNode(node, availableWidth);
+            if (node.Control != null)
+            {
+                if (!System.Double.IsPositiveInfinity(availableWidth))
+                {
+                    node.Control.Width = availableWidth;
+                }
+                node.Control.Measure(new System.Windows.Size(availableWidth, System.Double.PositiveInfinity));
+            }
+            return node.Control.DesiredSize;
+        }
+    }
+
+}
