@@ -157,15 +157,24 @@ namespace XamDataTreeEx
 
                 //Initialize
                 AllCompares = new ObservableCollection<CompareBilling>();
-                AllItems = new ObservableCollection<Item>();
 
                 //Test data
-                Application.Current.Dispatcher.Invoke(delegate { AllCompares.Add(new CompareBilling("xxx", "yy", false, true, true, 1, true, "dd", "D", "Comparison")); });
+                Application.Current.Dispatcher.Invoke(delegate
+                {
+                    AllCompares.Add(new CompareBilling("xxx", "yy", false, true, true, 1, true, "dd", "D", "Comparison"));
+                    AllCompares.Add(new CompareBilling("aaa", "", true, false, true, 2, true, "dd", "D.1", "Comparison"));
+                    AllCompares.Add(new CompareBilling("bbb", "", true, false, true, 3, false, "dd", "D.2", "Comparison"));
+                });
 
-                // Dispatcher.Invoke is synchronous, so the record added above is already at index
-                // 0.
-                Item item = new Item(AllCompares[0]); //CompareBilling
-                root.Children.Add(item); //Add to temp root node
+                // Dispatcher.Invoke is synchronous, so the records added above are already there.
+                foreach (var record in AllCompares)
+                {
+                    Item item = new Item(record); //CompareBilling
+                    if (!AddChildToParent(root, item, DropKeyEnd(record.KeyData)))
+                    {
+                        root.Children.Add(item); //Add to temp root node
+                    }
+                }
 
                 //Add to observable collection so it shows in window
                 Application.Current.Dispatcher.Invoke(delegate
@@ -205,11 +214,10 @@ namespace XamDataTreeEx
             return keyDef;
         }
         /// <summary>
-        /// Depth-first search below target; target itself is never compared. The loop stops only on
-        /// a direct match. A recursive call into an earlier sibling's subtree does not stop it, so
-        /// with duplicate keys item can be added more than once.
+        /// Depth-first search below target; target itself is never compared. The item is added
+        /// once, under the first match, and the result tells whether it was placed.
         /// </summary>
-        private void AddChildToParent(Item target, Item item, string parentKeyData)
+        private bool AddChildToParent(Item target, Item item, string parentKeyData)
         {
             foreach (var node in target.Children)
             {
@@ -217,13 +225,14 @@ namespace XamDataTreeEx
                 {
                     //Insert node
                     System.Windows.Application.Current.Dispatcher.Invoke(delegate { node.Children.Add(item); });
-                    break;
+                    return true;
                 }
-                else
+                else if (System.Windows.Application.Current.Dispatcher.Invoke(() => AddChildToParent(node, item, parentKeyData)))
                 {
-                    System.Windows.Application.Current.Dispatcher.Invoke(delegate { AddChildToParent(node, item, parentKeyData); });
+                    return true;
                 }
             }
+            return false;
         }
         private void ClearAll()
         {
@@ -271,6 +280,7 @@ namespace XamDataTreeEx
             {
                 if (node.IsDirty)
                 {
+                    AllCompares.First(c => c.DifferencesID == node.DifferencesID).Accepted = (node.IsChecked == true);
                 }
             }
             else
