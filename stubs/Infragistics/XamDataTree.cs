@@ -14,13 +14,12 @@ namespace Infragistics.Controls.Menus
 {
     public enum TreeCheckBoxMode
     {
-        Auto,
-        Manual
+        Auto
     }
 
     public class CheckBoxSettings : DependencyObject
     {
-        public Visibility CheckBoxVisibility { get; set; } = Visibility.Collapsed;
+        public Visibility CheckBoxVisibility { get; set; }
         public TreeCheckBoxMode CheckBoxMode { get; set; }
     }
 
