@@ -10,11 +10,11 @@ namespace XamDataTreeEx
         /// <summary>
         /// Fixes each node's width to the available width when that width is finite. It then
         /// measures with unbounded height, so the node's height comes from its content at that
-        /// width.
+        /// width. A node whose Control is still null keeps the size from the base panel.
         /// </summary>
         protected override System.Windows.Size RenderNode(XamDataTreeNode node, double availableWidth)
         {
-            base.RenderNode(node, availableWidth);
+            System.Windows.Size size = base.RenderNode(node, availableWidth);
             if (node.Control != null)
             {
                 if (!System.Double.IsPositiveInfinity(availableWidth))
@@ -23,7 +23,7 @@ namespace XamDataTreeEx
                 }
                 node.Control.Measure(new System.Windows.Size(availableWidth, System.Double.PositiveInfinity));
             }
-            return node.Control.DesiredSize;
+            return node.Control != null ? node.Control.DesiredSize : size;
         }
     }
 
