@@ -24,10 +24,10 @@ namespace XamDataTreeEx
             get { return _isChecked; }
             set
             {
-                // Only this setter marks a node dirty, and only for acceptable differences, even
-                // when the value is unchanged. VerifyCheckState calls SetIsChecked directly, so
-                // derived parent states never set IsDirty.
-                SetIsChecked(value);
+                // Only this setter and a tick passed down from a parent mark a node dirty, and only
+                // for acceptable differences, even when the value is unchanged. VerifyCheckState
+                // calls SetIsChecked directly, so derived parent states never set IsDirty.
+                SetIsChecked(value, true, true);
                 if (AcceptableDifference)
                 {
                     this.IsDirty = true;
@@ -83,7 +83,8 @@ namespace XamDataTreeEx
 
         /// <summary>
         /// Name is "DisplayData [SubData]" when SubData is non-empty, e.g. "xxx [yy]". IsChecked is
-        /// assigned before any handler is wired, so the initial state raises no Accepted.
+        /// assigned before any handler is wired, so the initial state raises no Accepted and does
+        /// not mark the item dirty.
         /// </summary>
         public Item(CompareBilling record)
         {
@@ -96,7 +97,7 @@ namespace XamDataTreeEx
             AcceptableDifference = record.AcceptableDifference;
             CanAcceptChildren = record.CanAcceptChildren;
             IsChange = record.IsChange;
-            IsChecked = record.Accepted;
+            _isChecked = record.Accepted;
             DifferencesID = record.DifferencesID;
             KeyData = record.KeyData;
 
@@ -128,11 +129,29 @@ namespace XamDataTreeEx
                 VerifyCheckState();
             }
         }
-        private void SetIsChecked(System.Nullable<bool> value)
+        /// <summary>
+        /// A tick or untick passes down to every descendant; the parent then derives its state again.
+        /// </summary>
+        private void SetIsChecked(System.Nullable<bool> value, bool updateChildren, bool updateParent)
         {
             if (_isChecked != value)
             {
                 _isChecked = value;
+                if (updateChildren && value.HasValue)
+                {
+                    foreach (var child in Children)
+                    {
+                        child.SetIsChecked(value, true, false);
+                        if (child.AcceptableDifference)
+                        {
+                            child.IsDirty = true;
+                        }
+                    }
+                }
+                if (updateParent && Parent != null)
+                {
+                    Parent.VerifyCheckState();
+                }
                 FirePropertyChanged("IsChecked");
             }
         }
@@ -158,7 +177,7 @@ namespace XamDataTreeEx
                 }
             }
 
-            SetIsChecked(state);
+            SetIsChecked(state, false, true);
         }
         #endregion
 

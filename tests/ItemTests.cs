@@ -70,19 +70,37 @@ namespace XamDataTreeEx.Tests
             var parent = With(Node("D", false, acceptable: false), acceptable, other);
             var root = With(new Item("All Billing Types", false, false), parent);
             root.Initialize();
-            acceptable.IsDirty = false;
+            Assert.False(acceptable.IsDirty);
             int parentRaised = 0, rootRaised = 0;
             parent.PropertyChanged += (s, e) => { if (e.PropertyName == "Accepted") parentRaised++; };
             root.PropertyChanged += (s, e) => { if (e.PropertyName == "Accepted") rootRaised++; };
 
             acceptable.IsChecked = true;
+            Assert.Null(parent.IsChecked);
+            Assert.Null(root.IsChecked);
             other.IsChecked = true;
+            Assert.True(root.IsChecked);
 
             Assert.Equal(2, parentRaised);
             Assert.Equal(2, rootRaised);
             Assert.True(acceptable.IsDirty);
             Assert.False(other.IsDirty);
             Assert.Equal(2, root.Accepted);
+        }
+
+        [Fact]
+        public void ParentTickReachesChildrenAndMarksThemDirty()
+        {
+            var leaf = Node("D.1.1", false);
+            var parent = With(Node("D", false, acceptable: false), With(Node("D.1", false), leaf));
+            var root = With(new Item("All Billing Types", false, false), parent);
+            root.Initialize();
+
+            parent.IsChecked = true;
+
+            Assert.True(leaf.IsChecked);
+            Assert.True(leaf.IsDirty);
+            Assert.True(root.IsChecked);
         }
     }
 }
