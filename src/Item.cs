@@ -113,14 +113,15 @@ namespace XamDataTreeEx
         #region Two-way Binding Tick Boxes
         /// <summary>
         /// Must be called after children are added. It links every descendant to its parent and
-        /// fixes check states bottom-up, so each parent sees its children's final state.
+        /// fixes check states bottom-up, so each parent sees its children's final state. A child is
+        /// linked after its own Initialize, so no ancestor is derived again before its turn.
         /// </summary>
         public void Initialize()
         {
             foreach (var child in Children)
             {
-                child.Parent = this;
                 child.Initialize();
+                child.Parent = this;
             }
 
             // Verify that the check-state is correct according to children's checkboxes
