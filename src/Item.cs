@@ -18,8 +18,8 @@ namespace XamDataTreeEx
         /// <summary>
         /// Tri-state: null on a parent means its children disagree.
         /// </summary>
-        private System.Nullable<bool> _isChecked = false;
-        public System.Nullable<bool> IsChecked
+        private bool? _isChecked = false;
+        public bool? IsChecked
         {
             get { return _isChecked; }
             set
@@ -133,7 +133,7 @@ namespace XamDataTreeEx
         /// <summary>
         /// A tick or untick passes down to every descendant; the parent then derives its state again.
         /// </summary>
-        private void SetIsChecked(System.Nullable<bool> value, bool updateChildren, bool updateParent)
+        private void SetIsChecked(bool? value, bool updateChildren, bool updateParent)
         {
             if (_isChecked != value)
             {
@@ -163,10 +163,10 @@ namespace XamDataTreeEx
         /// </summary>
         private void VerifyCheckState()
         {
-            System.Nullable<bool> state = null;
+            bool? state = null;
             for (var i = 0; i < Children.Count; ++i)
             {
-                System.Nullable<bool> current = Children[i].IsChecked;
+                bool? current = Children[i].IsChecked;
                 if (i == 0)
                 {
                     state = current;
