@@ -12,16 +12,16 @@ namespace XamDataTreeEx
         /// measures with unbounded height, so the node's height comes from its content at that
         /// width. A node whose Control is still null keeps the size from the base panel.
         /// </summary>
-        protected override System.Windows.Size RenderNode(XamDataTreeNode node, double availableWidth)
+        protected override Size RenderNode(XamDataTreeNode node, double availableWidth)
         {
-            System.Windows.Size size = base.RenderNode(node, availableWidth);
+            Size size = base.RenderNode(node, availableWidth);
             if (node.Control != null)
             {
-                if (!System.Double.IsPositiveInfinity(availableWidth))
+                if (!double.IsPositiveInfinity(availableWidth))
                 {
                     node.Control.Width = availableWidth;
                 }
-                node.Control.Measure(new System.Windows.Size(availableWidth, System.Double.PositiveInfinity));
+                node.Control.Measure(new Size(availableWidth, double.PositiveInfinity));
             }
             return node.Control != null ? node.Control.DesiredSize : size;
         }
