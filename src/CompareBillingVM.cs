@@ -77,7 +77,7 @@ namespace XamDataTreeEx
         #region Commands
         public RelayCommand ApplyCommand { get; private set; }
         public RelayCommand CloseCommand { get; private set; }
-        public RelayCommand<System.ComponentModel.CancelEventArgs> WindowClosingCommand { get; private set; }
+        public RelayCommand<CancelEventArgs> WindowClosingCommand { get; private set; }
         #endregion
 
         #endregion
@@ -112,7 +112,7 @@ namespace XamDataTreeEx
         /// deeper in the tree reach here only because every Item re-raises "Accepted" from its
         /// children.
         /// </summary>
-        void AllItems_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        void AllItems_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             Item item;
 
@@ -142,7 +142,7 @@ namespace XamDataTreeEx
         {
             ApplyCommand = new RelayCommand(() => ApplyCommandExecuted());
             CloseCommand = new RelayCommand(() => CloseCommandExecuted());
-            WindowClosingCommand = new RelayCommand<System.ComponentModel.CancelEventArgs>((args) => ConfirmClose(args));
+            WindowClosingCommand = new RelayCommand<CancelEventArgs>((args) => ConfirmClose(args));
         }
         /// <summary>
         /// Runs inside the constructor. Any failure is stored in Exception instead of being thrown,
@@ -206,12 +206,10 @@ namespace XamDataTreeEx
             string[] values = key.Split('.');
             if (values.Length >= 6 && values[2] == values[4] && values[3] == "4")
             {
-                var tmpkeyDef = string.Join(".", values.Take(3));
-                return tmpkeyDef;
+                return string.Join(".", values.Take(3));
             }
 
-            var keyDef = string.Join(".", values.Take(values.Length - 1));
-            return keyDef;
+            return string.Join(".", values.Take(values.Length - 1));
         }
         /// <summary>
         /// Depth-first search below target; target itself is never compared. The item is added
@@ -224,10 +222,10 @@ namespace XamDataTreeEx
                 if (string.Equals(node.KeyData, parentKeyData))
                 {
                     //Insert node
-                    System.Windows.Application.Current.Dispatcher.Invoke(delegate { node.Children.Add(item); });
+                    Application.Current.Dispatcher.Invoke(delegate { node.Children.Add(item); });
                     return true;
                 }
-                else if (System.Windows.Application.Current.Dispatcher.Invoke(() => AddChildToParent(node, item, parentKeyData)))
+                else if (Application.Current.Dispatcher.Invoke(() => AddChildToParent(node, item, parentKeyData)))
                 {
                     return true;
                 }
@@ -236,7 +234,7 @@ namespace XamDataTreeEx
         }
         private void ClearAll()
         {
-            System.Windows.Application.Current.Dispatcher.Invoke(delegate
+            Application.Current.Dispatcher.Invoke(delegate
             {
                 AllCompares.Clear();
                 AllItems.Clear();
@@ -298,7 +296,7 @@ namespace XamDataTreeEx
         /// <summary>
         /// Handles window closing: empties both collections and never cancels the close.
         /// </summary>
-        private void ConfirmClose(System.ComponentModel.CancelEventArgs e)
+        private void ConfirmClose(CancelEventArgs e)
         {
             ClearAll();
             IsDirty = false;
