@@ -22,8 +22,9 @@ namespace XamDataTreeEx
                     node.Control.Width = availableWidth;
                 }
                 node.Control.Measure(new Size(availableWidth, double.PositiveInfinity));
+                return node.Control.DesiredSize;
             }
-            return node.Control != null ? node.Control.DesiredSize : size;
+            return size;
         }
     }
 
